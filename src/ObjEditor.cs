@@ -105,7 +105,7 @@ namespace Performer
 				// one
 				if(objData == null) {
 					System.Collections.Hashtable ht = new System.Collections.Hashtable();
-					objData = Performer.ValueWrapper.CreateObject(this.objType, ht);
+					objData = ValueWrapper.CreateObject(this.objType, ht);
 				}
 				propertyGrid1.SelectedObject = objData;
 
@@ -154,7 +154,7 @@ namespace Performer
 		public object GetData()
 		{
 			// Return the selected object
-			if(propertyGrid1.SelectedObject is Performer.ValueWrapper) {
+			if(propertyGrid1.SelectedObject is ValueWrapper) {
 				ValueWrapper wd = (ValueWrapper)propertyGrid1.SelectedObject;
 				// Callers get the wrapped value, not the wrapper.
 				return wd.Data;

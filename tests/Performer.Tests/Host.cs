@@ -1,0 +1,53 @@
+using System;
+using System.Windows.Forms;
+using EPControl;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Performer.Tests
+{
+	/// <summary>
+	/// Does the host's part for the tests: a page in the stand-in's registry, and performers
+	/// wrapped on it and loaded as the host loads them.
+	/// </summary>
+	public class Host
+	{
+		public static EPForm NewPage(bool runMode)
+		{
+			clsAppGlobals.RunMode = runMode;
+			clsAppGlobals.Pages.Clear();
+			clsAppGlobals.Actions.Clear();
+			clsAppGlobals.Tasks.Clear();
+			EPForm page = new EPForm();
+			page.ID = 1;
+			clsAppGlobals.Pages[page.ID] = page;
+			return page;
+		}
+
+		/// <summary>
+		/// Wraps a new object of type t, puts a control on the page and runs the load step.
+		/// </summary>
+		public static Performer Add(EPForm page, int id, Type t)
+		{
+			Performer p = Performer.CreatePerformer(id, page, t);
+			IPerformer[] children = new IPerformer[page.Children.Length + 1];
+			page.Children.CopyTo(children, 0);
+			children[page.Children.Length] = p;
+			page.Children = children;
+			if (p.GetObject() is Control)
+				page.Controls.Add((Control)p.GetObject());
+			p.setDefault();
+			return p;
+		}
+
+		public static int IndexOf(Performer p, string name)
+		{
+			for (int i = 0; i < p.Count; i++)
+			{
+				if (p.GetPropertyName(i) == name) return i;
+			}
+			return -1;
+		}
+	}
+}
