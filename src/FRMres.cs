@@ -19,6 +19,15 @@ namespace Performer
 			InitializeComponent();
 		}
 
+		/// <summary>
+		/// The default icon image, read from a form that is never shown.
+		/// </summary>
+		public static Image LoadDefIcon()
+		{
+			using (FRMres f = new FRMres())
+				return f.picDefIcon.Image;
+		}
+
 		protected override void Dispose( bool disposing )
 		{
 			if( disposing )

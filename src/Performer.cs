@@ -1170,6 +1170,8 @@ namespace Performer
 		{	get
 			{	if ( instImg != null )
 					return instImg;
+				if ( DefImg == null )
+					DefImg = FRMres.LoadDefIcon();
 				return DefImg;
 			}
 			set
