@@ -15,10 +15,11 @@ namespace Performer
         }
 
         /// <summary>
-        /// Static, so every factory instance shares this one cache.
+        /// One cache a factory, so each performer has handlers of its own: a shared handler would
+        /// raise every performer's events of that type for an event on any one object.
         /// </summary>
-        static Hashtable eventHandlers = new Hashtable();
-        public static void ClearHandlers()
+        Hashtable eventHandlers = new Hashtable();
+        public void ClearHandlers()
         {
             foreach (object o in eventHandlers)
             {
