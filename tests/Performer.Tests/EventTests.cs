@@ -21,12 +21,12 @@ namespace Performer.Tests
 
 	public class EventTests
 	{
-		static void Raise(Control c, string method, EventArgs e)
+		public static void Raise(Control c, string method, EventArgs e)
 		{
 			c.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance, null, new Type[] { e.GetType() }, null).Invoke(c, new object[] { e });
 		}
 
-		static int EventID(Type t, string name)
+		public static int EventID(Type t, string name)
 		{
 			return 100 + Array.IndexOf(t.GetEvents(), t.GetEvent(name));
 		}

@@ -36,7 +36,10 @@ namespace Performer.Tests
 			children[page.Children.Length] = p;
 			page.Children = children;
 			if (p.GetObject() is Control)
+			{
 				page.Controls.Add((Control)p.GetObject());
+				p.hookDesignEvents();
+			}
 			p.setDefault();
 			return p;
 		}
