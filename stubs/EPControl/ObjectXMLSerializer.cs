@@ -39,15 +39,21 @@ namespace EPControl
 			return sw.ToString();
 		}
 		/// <summary>
-		/// Properties that cannot be set are listed in errors.
+		/// A type that cannot be made, and properties that cannot be set, are listed in errors.
 		/// </summary>
 		public object ReadXML( string xml , ArrayList errors )
 		{	if ( xml == null || xml.Length == 0 )
 				return null;
 			XmlDocument doc = new XmlDocument();
 			doc.LoadXml( xml );
-			Type t = Type.GetType( doc.DocumentElement.GetAttribute( "type" ) , true );
-			object obj = Activator.CreateInstance( t );
+			object obj;
+			try
+			{	obj = Activator.CreateInstance( Type.GetType( doc.DocumentElement.GetAttribute( "type" ) , true ) );
+			}
+			catch( Exception err )
+			{	errors.Add( doc.DocumentElement.GetAttribute( "type" ) + ": " + err.Message );
+				return null;
+			}
 			PropertyDescriptorCollection props = TypeDescriptor.GetProperties( obj );
 			foreach ( XmlElement e in doc.DocumentElement.SelectNodes( "Property" ) )
 			{	string name = e.GetAttribute( "name" );

@@ -79,14 +79,12 @@ namespace EPControl
 			}
 		}
 		/// <summary>
-		/// The page itself, or one of its performers, by ID.
+		/// A performer of a registered page, by ID.
 		/// </summary>
 		public static IPerformer RequestFindPerformer( int pageID , int performerID , bool bSearchChildren , bool bShowError )
 		{	EPForm page = (EPForm)Pages[pageID];
 			if ( page == null )
 				return null;
-			if ( page.ID == performerID )
-				return page;
 			for ( int i = 0 ; page.Children != null && i < page.Children.Length ; i++ )
 			{	if ( page.Children[i].ID == performerID )
 					return page.Children[i];
