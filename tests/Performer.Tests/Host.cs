@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using System.Windows.Forms;
 using EPControl;
 using Xunit;
@@ -26,7 +27,8 @@ namespace Performer.Tests
 		}
 
 		/// <summary>
-		/// Wraps a new object of type t, puts a control on the page and runs the load step.
+		/// Wraps a new object of type t, puts a control on the page and runs the load step, which
+		/// also hooks the design-time events.
 		/// </summary>
 		public static Performer Add(EPForm page, int id, Type t)
 		{
@@ -36,12 +38,46 @@ namespace Performer.Tests
 			children[page.Children.Length] = p;
 			page.Children = children;
 			if (p.GetObject() is Control)
-			{
 				page.Controls.Add((Control)p.GetObject());
-				p.hookDesignEvents();
-			}
-			p.setDefault();
+			p.OnDeserialize();
 			return p;
+		}
+
+		public delegate void DialogStep(Form dialog);
+
+		/// <summary>
+		/// Does what a person would do in the next modal dialog, once it shows.
+		/// </summary>
+		public static void OnDialog(DialogStep step)
+		{
+			Timer t = new Timer();
+			t.Interval = 50;
+			t.Tick += delegate
+			{
+				for (int i = Application.OpenForms.Count - 1; i >= 0; i--)
+				{
+					if (Application.OpenForms[i].Modal && Application.OpenForms[i].Visible)
+					{
+						t.Stop();
+						step(Application.OpenForms[i]);
+						return;
+					}
+				}
+			};
+			t.Start();
+		}
+
+		public static object Field(object o, string name)
+		{
+			return o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
+		}
+
+		/// <summary>
+		/// Runs a dialog's event handler, as a click would.
+		/// </summary>
+		public static void Handle(object o, string handler)
+		{
+			o.GetType().GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(o, new object[] { null, EventArgs.Empty });
 		}
 
 		public static int IndexOf(Performer p, string name)
