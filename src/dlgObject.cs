@@ -319,10 +319,12 @@ namespace Performer
 				lblType.Text = objType.ToString();
 				
 				// Clearing the selection makes OK keep objRet unless the value's type is one of
-				// the listed basic types, in which case the typed text is converted instead.
+				// the listed basic types, in which case the typed text, which starts as the
+				// property's value, is converted instead.
 				listBox1.SelectedIndex = -1;
 				txtData.Enabled        = false;
 				lblData.Text = objRet.ToString();
+				txtData.Text = lblData.Text;
 				
 				for(int i = 0; i < listBox1.Items.Count; i++)
 				{

@@ -93,12 +93,14 @@ namespace EPControl
 	/// </summary>
 	public class clsEPEvent : IEvent
 	{
-		public int EventID;
 		protected clsTask task = null;
 		public event EPEventHandler Fired;
 
+		/// <summary>
+		/// id is the host's number for the event; the stand-in keeps none.
+		/// </summary>
 		public clsEPEvent( int id )
-		{	EventID = id;
+		{
 		}
 		public void setTask( clsTask t )
 		{	task = t;

@@ -32,6 +32,34 @@ namespace Performer.Tests
 		}
 
 		[Fact]
+		public void J9_APropertyOfAnotherPerformerGivesItsValueAndType()
+		{
+			EPForm page = Host.NewPage(true);
+			Performer button = Host.Add(page, 1, typeof(Button));
+			Performer text = Host.Add(page, button.GetMaximumUsedID() + 1, typeof(TextBox));
+			page.Children = new IPerformer[] { button, text };
+			text.SetFixedName("text1");
+			text.setProperty(Host.IndexOf(text, "Text"), null, "from text1");
+			clsPropertyDesc d = button[Host.IndexOf(button, "Tag")];
+			Host.OnDialog(delegate(Form f)
+			{
+				((TextBox)Host.Field(f, "txtData")).Text = "typed before";
+				Host.OnDialog(delegate(Form picker)
+				{
+					ListBox props = (ListBox)picker.Controls[0];
+					props.SelectedIndex = props.Items.IndexOf("text1.Text");
+					picker.AcceptButton.PerformClick();
+				});
+				((Button)Host.Field(f, "btProp")).PerformClick();
+				((Button)Host.Field(f, "btOK")).PerformClick();
+			});
+			object v = null;
+			Assert.True(d.showSelectionDialog(page, ref v));
+			Assert.Equal("from text1", v);
+			Assert.Equal(typeof(string), ((PropObject)d.objProperty).DataType);
+		}
+
+		[Fact]
 		public void J9_TextThatDoesNotConvertKeepsTheDialogOpen()
 		{
 			dlgObject d = new dlgObject();
@@ -79,12 +107,7 @@ namespace Performer.Tests
 				((Button)Host.Field(f, ok ? "btOK" : "btCancel")).PerformClick();
 			});
 			object v = null;
-			return d.showSelectionDialog(page(outer), ref v);
-		}
-
-		static Form page(Performer p)
-		{
-			return (Form)p.ParentPerformer;
+			return d.showSelectionDialog((Form)outer.ParentPerformer, ref v);
 		}
 
 		[Fact]
