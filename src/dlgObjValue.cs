@@ -80,7 +80,7 @@ namespace Performer
 			// 
 			this.btBrowse.Location = new System.Drawing.Point(328, 16);
 			this.btBrowse.Name = "btBrowse";
-			this.btBrowse.Size = new System.Drawing.Size(32, 20);
+			this.btBrowse.Size = new System.Drawing.Size(32, 23);
 			this.btBrowse.TabIndex = 2;
 			this.btBrowse.Text = "...";
 			this.btBrowse.Click += new System.EventHandler(this.btBrowse_Click);

@@ -85,7 +85,7 @@ namespace Performer
 			this.btSet.Enabled = false;
 			this.btSet.Location = new System.Drawing.Point(288, 280);
 			this.btSet.Name = "btSet";
-			this.btSet.Size = new System.Drawing.Size(72, 20);
+			this.btSet.Size = new System.Drawing.Size(72, 23);
 			this.btSet.TabIndex = 3;
 			this.btSet.Text = "Set";
 			this.btSet.Click += new System.EventHandler(this.btSet_Click);
@@ -105,7 +105,7 @@ namespace Performer
 			this.btEdit.Enabled = false;
 			this.btEdit.Location = new System.Drawing.Point(288, 312);
 			this.btEdit.Name = "btEdit";
-			this.btEdit.Size = new System.Drawing.Size(72, 21);
+			this.btEdit.Size = new System.Drawing.Size(72, 23);
 			this.btEdit.TabIndex = 5;
 			this.btEdit.Text = "Edit...";
 			this.btEdit.Click += new System.EventHandler(this.btEdit_Click);
