@@ -158,13 +158,11 @@ namespace Performer
 
 		public void SetDefaultData(object v) 
 		{
-			// A null default is ignored, so Data cannot be set to null through this method.
+			// A null default clears the value and keeps the type, which SetType then records.
+			_defaultData = v;
+			_data = v;
 			if ( v!= null )
-			{
-				_defaultData = v;
-				_data = v;
 				_type = _defaultData.GetType();
-			}
 		}
 
 	}

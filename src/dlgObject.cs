@@ -350,7 +350,7 @@ namespace Performer
 		private void btSelect_Click(object sender, System.EventArgs e)
 		{
 			if (propDesc == null)  return ;
-			if (!propDesc.allowInPlaceEditing()) return;
+			if (!propDesc.useSelectionDialog()) return;
 
 			object ob = propDesc.objProperty.getCoreValue();
 

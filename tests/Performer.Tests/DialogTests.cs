@@ -60,6 +60,37 @@ namespace Performer.Tests
 		}
 
 		[Fact]
+		public void J9_SelectOpensTheEditorOfAPropertyThatIsNotEditedInPlace()
+		{
+			EPForm page = Host.NewPage(true);
+			Performer outer = Host.Add(page, 1, typeof(Outer));
+			outer.SetFixedName("outer1");
+			bool shown = false;
+			dlgObject d = new dlgObject();
+			Host.OnDialog(delegate(Form f)
+			{
+				Host.OnDialog(delegate(Form picker)
+				{
+					ListBox props = (ListBox)picker.Controls[0];
+					props.SelectedIndex = props.Items.IndexOf("outer1.Inner");
+					picker.AcceptButton.PerformClick();
+				});
+				((Button)Host.Field(f, "btProp")).PerformClick();
+				Timer editor = Host.OnDialog(delegate(Form child)
+				{
+					shown = child is dlgProperties;
+					((Button)Host.Field(child, "btOK")).PerformClick();
+				});
+				((Button)Host.Field(f, "btSelect")).PerformClick();
+				editor.Stop();
+				((Button)Host.Field(f, "btOK")).PerformClick();
+			});
+			Assert.Equal(DialogResult.OK, d.ShowDialog());
+			Assert.True(shown);
+			Assert.IsType<Performer>(d.objRet);
+		}
+
+		[Fact]
 		public void J9_TextThatDoesNotConvertKeepsTheDialogOpen()
 		{
 			dlgObject d = new dlgObject();
@@ -89,6 +120,12 @@ namespace Performer.Tests
 			Assert.Equal("", ValueWrapper.CreateDefaultValue(typeof(string), used));
 			Assert.Null(ValueWrapper.CreateDefaultValue(typeof(Inner), used));
 			Assert.Equal(new Size(0, 0), ValueWrapper.CreateDefaultValue(typeof(Size), used));
+
+			ValueWrapper w = new ValueWrapper("w");
+			w.Data = 5;
+			w.SetType(typeof(Inner));
+			Assert.Null(w.Data);
+			Assert.Equal(typeof(Inner), w.GetDefaultProperty().PropertyType);
 		}
 
 		static bool EditInner(Performer outer, bool ok)

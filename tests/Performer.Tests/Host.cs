@@ -46,9 +46,10 @@ namespace Performer.Tests
 		public delegate void DialogStep(Form dialog);
 
 		/// <summary>
-		/// Does what a person would do in the next modal dialog, once it shows.
+		/// Does what a person would do in the next modal dialog, once it shows; stopping the
+		/// timer that it returns drops the step.
 		/// </summary>
-		public static void OnDialog(DialogStep step)
+		public static Timer OnDialog(DialogStep step)
 		{
 			Timer t = new Timer();
 			t.Interval = 50;
@@ -65,6 +66,7 @@ namespace Performer.Tests
 				}
 			};
 			t.Start();
+			return t;
 		}
 
 		public static object Field(object o, string name)
