@@ -78,7 +78,9 @@ namespace Performer
 						designer.KeyDown +=new KeyEventHandler( this.eKeyDown.epKeyHandler);
 						designer.KeyUp +=new KeyEventHandler( this.eKeyUp.epKeyHandler);
 						for ( Control cp = c.Parent ; cp != null ; cp = cp.Parent )
+						{	cp.Move -=new EventHandler( ctrl_Move);
 							cp.Move +=new EventHandler( ctrl_Move);
+						}
 					}
 					designer.Show();
 					OnMoveSize();
@@ -263,9 +265,12 @@ namespace Performer
 				else if ( val != null )
 				{	Type t = val.GetType();
 					// Other object types pass through unchanged only if the value already is, or
-					// derives from, the target type; otherwise bOK is cleared.
+					// derives from, the target type; an IntPtr is built from an int; otherwise bOK
+					// is cleared.
 					if ( t.Equals( targetType ) || t.IsSubclassOf( targetType ) )
 						return val;
+					else if ( targetType.Equals( typeof( IntPtr ) ) )
+						return new IntPtr( clsProperty.ToInt( val ) );
 					else
 						bOK = false;
 				}
@@ -827,6 +832,8 @@ namespace Performer
 		{	if ( parentPerformer == null)
 				return false;
 			Type x = parentPerformer.GetType();
+			if ( parentPerformer is Performer )
+				x = ((Performer)parentPerformer).ObjType;
 			if ( tp.Equals( x ) )
 				return true;
 			else if ( tp.IsSubclassOf( x ) )
@@ -1018,8 +1025,8 @@ namespace Performer
 						for ( i = 1 ; i < PropertyCount ; i++ )
 							((IProperties)this).OnPropertyChange( i , null , ref b);
 					}
-					catch
-					{
+					catch( Exception e1 )
+					{	clsAppGlobals.NotifyException( this , e1 );
 					}
 				}
 			}
@@ -1305,9 +1312,9 @@ namespace Performer
 		}
 		private void clearEvents()
 		{	if ( handlers != null && objNet != null )
-			{	EventInfo[] evs = objNet.GetType().GetEvents();
-				// Handlers are removed by position, so this is only attempted when the object's
-				// event list has the same length as the handler array built in setupEvents.
+			{	EventInfo[] evs = tp.GetEvents();
+				// Handlers are removed by position from the type's events, as setupEvents added
+				// them, so this is only attempted when the lengths still match.
 				if ( evs != null && handlers.Length == evs.Length )
 				{	for ( int i = 0 ; i < evs.Length ; i++ )
 					{	try
@@ -1436,6 +1443,7 @@ namespace Performer
 		//*********methods
 		private void initMethodNames()
 		{	int nCount = 0;
+			MethodCount = BaseMethodCount;
 			MethodReturn[] rets = null;
 			MethodInfo[] mifs = null;
 			int i;

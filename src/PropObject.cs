@@ -150,8 +150,10 @@ namespace Performer
 				// otherwise replace it with the value's runtime type.
 				objProperty.setProperty(retValue);
 				((PropObject)objProperty).DataType = d.objType ;
+				d.Dispose();
 				return true;
 			}			
+			d.Dispose();
 			return false;
 		}
 

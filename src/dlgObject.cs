@@ -366,10 +366,15 @@ namespace Performer
 			dlgObjValue dlg = new dlgObjValue();
 			// nType 1 selects a built-in type; btDLL uses 0 for a custom one.
 			dlg.nType = 1;
-			if (dlg.ShowDialog(this) != DialogResult.OK) return;
+			if (dlg.ShowDialog(this) != DialogResult.OK)
+			{
+				dlg.Dispose();
+				return;
+			}
 
 			objRet  = dlg.objRet;
 			objType = dlg.objType;
+			dlg.Dispose();
 	
 			lblData.Text = objRet.ToString();
 			txtData.Enabled = false;
@@ -382,10 +387,15 @@ namespace Performer
 		{
 			dlgObjValue dlg = new dlgObjValue();
 			dlg.nType = 0;
-			if (dlg.ShowDialog(this) != DialogResult.OK) return;
+			if (dlg.ShowDialog(this) != DialogResult.OK)
+			{
+				dlg.Dispose();
+				return;
+			}
 		
 			objRet  = dlg.objRet;
 			objType = dlg.objType;
+			dlg.Dispose();
 	
 			lblData.Text = objRet.ToString();
 			txtData.Enabled = false;
