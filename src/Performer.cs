@@ -507,9 +507,9 @@ namespace Performer
 		public void SetFixedName( string name )
 		{	sFixedName = name;
 			if ( status != enumPerformerStatus.Empty )
-			{	propDescs[ 0 ].objProperty.setProperty(name);
-				propDescs[0].bReadOnly = true;
-				propDescs[ 0].bRuntimeReadOnly = true;
+			{	propDescs[ ID_Name ].objProperty.setProperty(name);
+				propDescs[ ID_Name ].bReadOnly = true;
+				propDescs[ ID_Name ].bRuntimeReadOnly = true;
 			}
 		}
 		/// <summary>
@@ -1189,7 +1189,7 @@ namespace Performer
 			{	if ( status == enumPerformerStatus.Empty )
 					return sFixedName + ":Uninitialized";
 				if ( propDescs != null )
-				{	object v = propDescs[0].objProperty.getCoreValue();
+				{	object v = propDescs[ ID_Name ].objProperty.getCoreValue();
 					if ( v == null )
 						return sFixedName;
 					return v.ToString();
@@ -1199,7 +1199,7 @@ namespace Performer
 			set
 			{	if ( status == enumPerformerStatus.Empty )
 					initType();
-				propDescs[0].objProperty.setProperty( value );
+				propDescs[ ID_Name ].objProperty.setProperty( value );
 				Changed = true;
 			}
 		}
@@ -1628,7 +1628,7 @@ namespace Performer
 		}
 		public void setDefault()
 		{	string name = InstanceName;
-			propDescs[0].objProperty.setProperty( name );
+			propDescs[ ID_Name ].objProperty.setProperty( name );
 			bLoaded = true;
 		}
 		public void OnDeserialize()
