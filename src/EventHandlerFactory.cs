@@ -38,7 +38,7 @@ namespace Performer
                 ConstructorInfo ctor = tEvent.GetConstructor(
                     new Type[1] { typeof(EventInfo) }
                 );
-                object[] args = new object[1] { (object)Info };
+                object[] args = new object[1] { Info };
                 oEvent = ctor.Invoke(args);
 
                 eventHandlers.Add(name, oEvent);

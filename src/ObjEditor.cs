@@ -104,8 +104,7 @@ namespace Performer
 				// If this object is null, create a new
 				// one
 				if(objData == null) {
-					System.Collections.Hashtable ht = new System.Collections.Hashtable();
-					objData = ValueWrapper.CreateObject(this.objType, ht);
+					objData = ValueWrapper.CreateObject(this.objType, new System.Collections.Hashtable());
 				}
 				propertyGrid1.SelectedObject = objData;
 

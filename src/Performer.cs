@@ -381,7 +381,7 @@ namespace Performer
 					if ( pid > id )
 						id = pid;
 				}
-				IPerformer[] children = ((EPForm)p).Children;
+				IPerformer[] children = f.Children;
 				if ( children != null )
 				{	for ( i = 0 ; i < children.Length ; i++ )
 					{	if ( children[i].ID >= id )
@@ -757,7 +757,7 @@ namespace Performer
 							p = new clsPropertyDesc( id , false , (Int16)0);
 							break;
 						case TypeCode.Int32 :
-							p = new clsPropertyDesc( id , false , (Int32)0);
+							p = new clsPropertyDesc( id , false , 0);
 							break;
 						case TypeCode.Int64 :
 							p = new clsPropertyDesc( id , false , (Int64)0);
@@ -844,8 +844,7 @@ namespace Performer
 			return FindParentType( cp.ParentPerformer , tp );
 		}
 		public static string FormNewName(IPerformer parentPerformer , int propID)
-		{	string n = parentPerformer.GetPropertyName(propID) + "." + parentPerformer.InstanceName;
-			return n;
+		{	return parentPerformer.GetPropertyName(propID) + "." + parentPerformer.InstanceName;
 		}
 		/// <summary>
 		/// Find a child object by its ID.
@@ -1023,7 +1022,7 @@ namespace Performer
 						bool b = false;
 						int i;
 						for ( i = 1 ; i < PropertyCount ; i++ )
-							((IProperties)this).OnPropertyChange( i , null , ref b);
+							OnPropertyChange( i , null , ref b);
 					}
 					catch( Exception e1 )
 					{	clsAppGlobals.NotifyException( this , e1 );
@@ -1627,8 +1626,7 @@ namespace Performer
 		{
 		}
 		public void setDefault()
-		{	string name = InstanceName;
-			propDescs[ ID_Name ].objProperty.setProperty( name );
+		{	propDescs[ ID_Name ].objProperty.setProperty( InstanceName );
 			bLoaded = true;
 		}
 		public void OnDeserialize()

@@ -38,7 +38,7 @@ namespace Performer
 		public void GetObjectData(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context)
 		{
 			info.AddValue("ct", (int)ChildType);
-			info.AddValue("idx", (int)Index);
+			info.AddValue("idx", Index);
 		}
 
 		protected ChildIndex(SerializationInfo info, StreamingContext context)
@@ -375,15 +375,13 @@ namespace Performer
 			info.AddValue("tp", tp, typeof(Type));
 			// The value is saved as its integer, together with the enum type, so that ToEnum can
 			// map it back to a member on load.
-			int idxValue = (int)ToEnum(oValue);
-			info.AddValue("d", idxValue);
+			info.AddValue("d", (int)ToEnum(oValue));
 		}
 
 		protected PropEnum(SerializationInfo info, StreamingContext context)
 		{
 			tp = (Type)info.GetValue("tp", typeof(Type));
-			Int32 d = info.GetInt32("d");
-			oValue = ToEnum(d);
+			oValue = ToEnum(info.GetInt32("d"));
 		}
 
 		#endregion
@@ -581,11 +579,11 @@ namespace Performer
 			if (retValue != null) pr = retValue as Performer;
 			if (pr == null)
 			{
-				info.AddValue("p", (bool)false);
+				info.AddValue("p", false);
 			}
 			else
 			{
-				info.AddValue("p", (bool)true);
+				info.AddValue("p", true);
 				info.AddValue("pid", pr, typeof(Performer));
 			}
 		}
@@ -596,8 +594,7 @@ namespace Performer
 			name = info.GetString("name");
 			if (info.GetBoolean("p"))
 			{
-				Performer p = (Performer)info.GetValue("pid", typeof(Performer));
-				retValue = p;
+				retValue = info.GetValue("pid", typeof(Performer));
 			}
 		}
 		public void SetValueOwner(EPControl.IPropertyIndexer o)
@@ -653,7 +650,7 @@ namespace Performer
 			get
 			{
 				Performer pr = retValue as Performer;
-				if (pr != null) return ((Performer)pr).GetObject();
+				if (pr != null) return pr.GetObject();
 				else return retValue;
 			}
 		}
@@ -1473,8 +1470,7 @@ namespace Performer
 
 		protected PropEventParams(SerializationInfo info, StreamingContext context): base(info, context)
 		{
-			EventParamsList eps = (EventParamsList)info.GetValue("c", typeof(EventParamsList));
-			this.oValue = eps;
+			this.oValue = info.GetValue("c", typeof(EventParamsList));
 		}
 
 		#endregion

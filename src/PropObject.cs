@@ -143,8 +143,7 @@ namespace Performer
 			
 			if (d.ShowDialog(frmOwner) == DialogResult.OK)
 			{
-			    v = d.objRet ;
-				retValue = v;
+				retValue = d.objRet ;
 				
 				// The type from the dialog is applied after setProperty because setProperty would
 				// otherwise replace it with the value's runtime type.

@@ -320,14 +320,14 @@ namespace Performer
 						if ( values != null && values.Length > 0)
 							return values.GetValue(0);
 						else
-							return (int)0;
+							return 0;
 
 					}
 					if ( t.Equals(typeof(IntPtr))) //pointer
 					{
 						return IntPtr.Zero;
 					}
-					return (int) 0;
+					return 0;
 				case TypeCode.Int64 :
 					return Int64.MinValue;
 				case TypeCode.Object :
@@ -387,7 +387,7 @@ namespace Performer
 
 		PropertyDescriptorCollection ICustomTypeDescriptor.GetProperties( )
 		{
-			return ((ICustomTypeDescriptor) this).GetProperties(new Attribute[0]);
+			return GetProperties(new Attribute[0]);
 		}
 		public object GetEditor( Type editorBaseType )
 		{
