@@ -8,7 +8,7 @@ using EPControl;
 namespace Performer
 {
 	/// <summary>
-	/// MethodReturnsCollection stores return value for each method for a given 
+	/// MethodReturnList stores return value for each method for a given 
 	/// object
 	/// </summary>
 	[Serializable]

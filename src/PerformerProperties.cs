@@ -274,7 +274,7 @@ namespace Performer
 	public class PropEnum : EPControl.clsProperty, ISerializable, ICloneable
 	{
 		Type	tp = typeof(enumVoid);
-		#region ICloneable members
+		#region Enum values
 		/// <summary>
 		/// Strings are parsed by member name, ignoring case. Other inputs are matched by integer
 		/// value, and an unmatched number falls back to the enum's first member.
@@ -507,7 +507,7 @@ namespace Performer
 			}
 			CreateSelections();
 		}
-		#region prt class members
+		#region clsPropertyDesc members
 		public bool IsValidValue(Object x)
 		{
 			if(x == null) return false;
@@ -1559,7 +1559,7 @@ namespace Performer
 		public PropEventParamsDesc(int idx, bool common, object sample): base(idx, common, sample)
 		{
 		}
-		#region prt class members
+		#region clsPropertyDesc members
 		public static bool IsValidValue(Object v)
 		{
 			if (v != null) if (v is EventParamsList) return true;
