@@ -10,7 +10,7 @@ namespace Performer.Tests
 	public class ActionTests
 	{
 		[Fact]
-		public void J2_SetPropertyReachesTheObjectAtRunTimeAndStaysOnTheDescriptorAtDesignTime()
+		public void SetPropertyReachesTheObjectAtRunTimeAndStaysOnTheDescriptorAtDesignTime()
 		{
 			EPForm page = Host.NewPage(true);
 			Performer text = Host.Add(page, 1, typeof(TextBox));
@@ -68,7 +68,7 @@ namespace Performer.Tests
 		}
 
 		[Fact]
-		public void J3_MethodActionsKeepTheirReturnsByActionAndDesignTimeShapesTheSlots()
+		public void MethodActionsKeepTheirReturnsByActionAndDesignTimeShapesTheSlots()
 		{
 			EPForm page = Host.NewPage(true);
 			Performer calc = Host.Add(page, 1, typeof(Calc));
@@ -96,7 +96,7 @@ namespace Performer.Tests
 		}
 
 		[Fact]
-		public void J4_SetPropertyActionChangesTheNamedProperty()
+		public void SetPropertyActionChangesTheNamedProperty()
 		{
 			EPForm page = Host.NewPage(true);
 			Performer text = Host.Add(page, 1, typeof(TextBox));
@@ -105,7 +105,7 @@ namespace Performer.Tests
 		}
 
 		[Fact]
-		public void J6_ChildPerformersHaveUniqueIDsAndAreFoundByIDAndPath()
+		public void ChildPerformersHaveUniqueIDsAndAreFoundByIDAndPath()
 		{
 			EPForm page = Host.NewPage(true);
 			Performer outer = Host.Add(page, 1, typeof(Outer));
@@ -131,7 +131,7 @@ namespace Performer.Tests
 		}
 
 		[Fact]
-		public void J8_DesignTimeMouseReachesTheDesignEventAndClosingUnhooksTheEvents()
+		public void DesignTimeMouseReachesTheDesignEventAndClosingUnhooksTheEvents()
 		{
 			EPForm page = Host.NewPage(false);
 			Performer button = Host.Add(page, 1, typeof(Button));

@@ -10,7 +10,7 @@ namespace Performer.Tests
 	public class DialogTests
 	{
 		[Fact]
-		public void J9_TypedTextOfABasicTypeBecomesTheObjectPropertysValueAndType()
+		public void TypedTextOfABasicTypeBecomesTheObjectPropertysValueAndType()
 		{
 			EPForm page = Host.NewPage(true);
 			Performer button = Host.Add(page, 1, typeof(Button));
@@ -32,7 +32,7 @@ namespace Performer.Tests
 		}
 
 		[Fact]
-		public void J9_APropertyOfAnotherPerformerGivesItsValueAndType()
+		public void APropertyOfAnotherPerformerGivesItsValueAndType()
 		{
 			EPForm page = Host.NewPage(true);
 			Performer button = Host.Add(page, 1, typeof(Button));
@@ -60,7 +60,7 @@ namespace Performer.Tests
 		}
 
 		[Fact]
-		public void J9_SelectOpensTheEditorOfAPropertyThatIsNotEditedInPlace()
+		public void SelectOpensTheEditorOfAPropertyThatIsNotEditedInPlace()
 		{
 			EPForm page = Host.NewPage(true);
 			Performer outer = Host.Add(page, 1, typeof(Outer));
@@ -91,7 +91,7 @@ namespace Performer.Tests
 		}
 
 		[Fact]
-		public void J9_TextThatDoesNotConvertKeepsTheDialogOpen()
+		public void TextThatDoesNotConvertKeepsTheDialogOpen()
 		{
 			dlgObject d = new dlgObject();
 			d.LoadData(typeof(int), 5);
@@ -102,7 +102,7 @@ namespace Performer.Tests
 		}
 
 		[Fact]
-		public void J9_ObjEditorWrapsValueTypesEditsClassesDirectlyAndMakesDefaults()
+		public void ObjEditorWrapsValueTypesEditsClassesDirectlyAndMakesDefaults()
 		{
 			ObjEditor ed = new ObjEditor();
 			PropertyGrid grid = (PropertyGrid)Host.Field(ed, "propertyGrid1");
@@ -148,7 +148,7 @@ namespace Performer.Tests
 		}
 
 		[Fact]
-		public void J10_OKAppliesTheEditedValuesToTheChildPerformerAndItsObject()
+		public void OKAppliesTheEditedValuesToTheChildPerformerAndItsObject()
 		{
 			EPForm page = Host.NewPage(true);
 			Performer outer = Host.Add(page, 1, typeof(Outer));
@@ -162,7 +162,7 @@ namespace Performer.Tests
 		}
 
 		[Fact]
-		public void J10_CancelLeavesTheChildPerformerUntouched()
+		public void CancelLeavesTheChildPerformerUntouched()
 		{
 			EPForm page = Host.NewPage(true);
 			Performer outer = Host.Add(page, 1, typeof(Outer));

@@ -74,7 +74,7 @@ namespace Performer.Tests
 		}
 
 		[Fact]
-		public void J5_ClickRunsTheAssignedActionAtRunTimeOnly()
+		public void ClickRunsTheAssignedActionAtRunTimeOnly()
 		{
 			EPForm page = Host.NewPage(true);
 			Performer button = Host.Add(page, 1, typeof(Button));
@@ -95,7 +95,7 @@ namespace Performer.Tests
 		}
 
 		[Fact]
-		public void J5_EventParametersAreReadableDuringTheActionsAndByRefValuesReachTheSource()
+		public void EventParametersAreReadableDuringTheActionsAndByRefValuesReachTheSource()
 		{
 			EPForm page = Host.NewPage(true);
 			Performer button = Host.Add(page, 1, typeof(Button));

@@ -8,7 +8,7 @@ namespace Performer.Tests
 	public class PerformerTests
 	{
 		[Fact]
-		public void J1_WrapsAButtonWithItsPropertiesActionsAndEvents()
+		public void WrapsAButtonWithItsPropertiesActionsAndEvents()
 		{
 			EPForm page = Host.NewPage(false);
 			Performer p = Host.Add(page, 1, typeof(Button));
@@ -35,7 +35,7 @@ namespace Performer.Tests
 		}
 
 		[Fact]
-		public void J1_DefaultIconIsFRMresImageUnlessTheTypeHasItsOwn()
+		public void DefaultIconIsFRMresImageUnlessTheTypeHasItsOwn()
 		{
 			Performer p = new Performer();
 			p.SetType(typeof(Button), null);

@@ -22,7 +22,7 @@ namespace Performer.Tests
 		}
 
 		[Fact]
-		public void J7_SavedPerformerLoadsWithItsObjectReturnsAndChildren()
+		public void SavedPerformerLoadsWithItsObjectReturnsAndChildren()
 		{
 			EPForm page = Host.NewPage(true);
 			Performer text = Host.Add(page, 1, typeof(TextBox));
@@ -71,7 +71,7 @@ namespace Performer.Tests
 		}
 
 		[Fact]
-		public void J7_PerformerWithIDZeroIsSavedWithoutObjectOrReturns()
+		public void PerformerWithIDZeroIsSavedWithoutObjectOrReturns()
 		{
 			EPForm page = Host.NewPage(true);
 			Performer p = new Performer();
@@ -92,7 +92,7 @@ namespace Performer.Tests
 		}
 
 		[Fact]
-		public void J7_CloneHasTheTypeIDAndPropertyValuesOfTheOriginal()
+		public void CloneHasTheTypeIDAndPropertyValuesOfTheOriginal()
 		{
 			EPForm page = Host.NewPage(true);
 			Performer text = Host.Add(page, 1, typeof(TextBox));
