@@ -46,12 +46,13 @@ namespace EPControl
 				return null;
 			XmlDocument doc = new XmlDocument();
 			doc.LoadXml( xml );
+			string type = doc.DocumentElement.GetAttribute( "type" );
 			object obj;
 			try
-			{	obj = Activator.CreateInstance( Type.GetType( doc.DocumentElement.GetAttribute( "type" ) , true ) );
+			{	obj = Activator.CreateInstance( Type.GetType( type , true ) );
 			}
 			catch( Exception err )
-			{	errors.Add( doc.DocumentElement.GetAttribute( "type" ) + ": " + err.Message );
+			{	errors.Add( type + ": " + err.Message );
 				return null;
 			}
 			PropertyDescriptorCollection props = TypeDescriptor.GetProperties( obj );

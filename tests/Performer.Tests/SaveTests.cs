@@ -43,7 +43,7 @@ namespace Performer.Tests
 			Assert.Same(page, ret.GetObject());
 
 			// An event that failed to hook stays marked bad after loading, and is not hooked again.
-			bool[] good = (bool[])typeof(Performer).GetField("goodEvents", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(text);
+			bool[] good = (bool[])Host.Field(text, "goodEvents");
 			good[EventTests.EventID(typeof(TextBox), "Click") - 100] = false;
 
 			EPForm page2 = Host.NewPage(true);
